@@ -347,7 +347,7 @@ namespace Torritix.SupportAssist.Client.Plugin.SelfDiagnosis.PluginHelper
                 return st == ServiceControllerStatus.Running ? SelfDiagnosisConstants.Running :
                         st == ServiceControllerStatus.Stopped ? SelfDiagnosisConstants.Stopped :
                         st == ServiceControllerStatus.Paused ? SelfDiagnosisConstants.Paused :
-                        st == ServiceControllerStatus.Stopping ? SelfDiagnosisConstants.Stopping :
+                        st == ServiceControllerStatus.StopPending ? SelfDiagnosisConstants.Stopping :
                         st == ServiceControllerStatus.StartPending ? SelfDiagnosisConstants.Starting : SelfDiagnosisConstants.StatusChange;
             }
             catch (Exception)
