@@ -12,11 +12,11 @@ namespace System.ServiceProcess
     /// </summary>
     public enum ServiceControllerStatus
     {
-        Stopped = 1,
-        StartPending = 2,
-        StopPending = 3,
-        Running = 4,
-        Paused = 7
+        Stopped,
+        StartPending,
+        StopPending,
+        Running,
+        Paused
     }
 
     /// <summary>
@@ -47,7 +47,7 @@ namespace System.ServiceProcess
             get
             {
                 var service = ReadServices().FirstOrDefault(s => string.Equals(s[0], ServiceName, StringComparison.OrdinalIgnoreCase))
-                    ?? throw new InvalidOperationException($"Service {ServiceName} was not found on computer '.'.");
+                    ?? throw new InvalidOperationException($"Service {ServiceName} is not installed.");
                 return Enum.Parse<ServiceControllerStatus>(service[1], true);
             }
         }
