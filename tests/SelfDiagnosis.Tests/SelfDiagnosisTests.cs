@@ -153,13 +153,13 @@ namespace Torritix.SupportAssist.Client.Plugin.SelfDiagnosis.Tests
         [Fact]
         public void SiteConfigurationFailuresGiveTheirCodes()
         {
-            Assert.Equal("SD5011 - TechDirect Configuration: Unreachable.", StartPlugin(RefusedUrl, " ").SiteConfigurationCheck().Single().Key);
+            Assert.Equal(("SD5011 - TechDirect Configuration: Unreachable.", false), Single(StartPlugin(RefusedUrl, " ").SiteConfigurationCheck()));
 
             var certificate = Path.Combine(AppContext.BaseDirectory, "SupportAssist.crt");
             File.Move(certificate, certificate + ".away");
             try
             {
-                Assert.Equal("SD5010 - TechDirect Configuration: Unreachable.", StartPlugin(RefusedUrl).SiteConfigurationCheck().Single().Key);
+                Assert.Equal(("SD5010 - TechDirect Configuration: Unreachable.", false), Single(StartPlugin(RefusedUrl).SiteConfigurationCheck()));
             }
             finally
             {
@@ -178,7 +178,7 @@ namespace Torritix.SupportAssist.Client.Plugin.SelfDiagnosis.Tests
             var refused = RefusedUrl;
 
             Helper.FileUploadCollectionUrl = server.Url;
-            Assert.True(plugin.FileUploadCollectionUrlConnectivityCheck().Single().Value);
+            Assert.Equal(($"SD9105 - {server.Url}: Reachable.", true), Single(plugin.FileUploadCollectionUrlConnectivityCheck()));
 
             Helper.FileUploadCollectionUrl = Helper.FileUploadClickStreamUrl = refused;
             Assert.Equal(($"SD9106 - {refused}: Unreachable.", false), Single(plugin.FileUploadCollectionUrlConnectivityCheck()));
