@@ -11,6 +11,7 @@ using Torritix.SupportAssist.Client.AgentContracts;
 using Torritix.SupportAssist.Client.DomainModel;
 using Torritix.SupportAssist.Client.Logger;
 using Torritix.SupportAssist.Client.Plugin.SelfDiagnosis.Interface;
+using Torritix.SupportAssist.Client.Plugin.SelfDiagnosis.PluginHelper;
 using Torritix.SupportAssist.Client.SecurityHelper;
 using Torritix.SupportAssist.Client.ServiceRegistry;
 using Microsoft.Extensions.Configuration;
@@ -18,7 +19,7 @@ using Microsoft.Extensions.DependencyInjection;
 
 namespace Torritix.SupportAssist.Client.Plugin.SelfDiagnosis
 {
-    [Plugin("{05C06C3D-83E9-4466-A106-6C08CA42EA1C}", PluginName, Version = PluginVersion)]
+    [Plugin(PluginId, PluginName, Version = PluginVersion)]
     [Descriptor(Description = PluginDesc)]
     [Publisher(Name = PublisherCompany, Website = PublisherWebsite, Support = PublisherSupport)]
     [PublishedInterface(typeof(ISelfDiagnosis))]
@@ -204,8 +205,8 @@ namespace Torritix.SupportAssist.Client.Plugin.SelfDiagnosis
             }
 
             return servicesList.ToDictionary(d =>
-                d.Status == ServiceControllerStatus.Running ? $"{GetMessageCodeToDisplayInUserMessage(d.ServiceName, d.Status == ServiceControllerStatus.Running)} - {d.ServiceName} {"service: Available."}"
-                : $"{GetMessageCodeToDisplayInUserMessage(d.ServiceName, d.Status == ServiceControllerStatus.Running)} - {d.ServiceName} {"service: Unavailable."}",
+                d.Status == ServiceControllerStatus.Running ? $"{GetMessageCodeToDisplayInUserMessage(d.ServiceName, d.Status == ServiceControllerStatus.Running)} - {d.ServiceName} {SelfDiagnosisConstants.ServiceCommonSuccess}"
+                : $"{GetMessageCodeToDisplayInUserMessage(d.ServiceName, d.Status == ServiceControllerStatus.Running)} - {d.ServiceName} {SelfDiagnosisConstants.ServiceCommonFailure}",
                                 d => d.Status == ServiceControllerStatus.Running);
         }
 
@@ -307,19 +308,19 @@ namespace Torritix.SupportAssist.Client.Plugin.SelfDiagnosis
             Dictionary<string, string> serviceCodeToDisplayInCli = isRunning
                 ? new()
                 {
-                    { "TorritixClientManagementService".ToUpperInvariant(), "SD1001" },
-                    { "DDVRulesProcessor".ToUpperInvariant(), "SD2001" },
-                    { "DDVDATACollector".ToUpperInvariant(), "SD2003" },
-                    { "DDVCollectorSVCAPi".ToUpperInvariant(), "SD2005" },
-                    { "TorritixTechHub".ToUpperInvariant(), "SD4001" }
+                    { SelfDiagnosisConstants.TorritixClientManagementService.ToUpperInvariant(), SelfDiagnosisConstants.TorritixClientManagementSuccessMessageCode },
+                    { SelfDiagnosisConstants.DDVRulesProcessorService.ToUpperInvariant(), SelfDiagnosisConstants.DDVRulesProcessorSuccessMessageCode },
+                    { SelfDiagnosisConstants.DDVDataCollectorService.ToUpperInvariant(), SelfDiagnosisConstants.DDVDataCollectorSuccessMessageCode },
+                    { SelfDiagnosisConstants.DDVCollectorSvcApiService.ToUpperInvariant(), SelfDiagnosisConstants.DDVCollectorSvcApiSuccessMessageCode },
+                    { SelfDiagnosisConstants.TorritixTechHubService.ToUpperInvariant(), SelfDiagnosisConstants.TorritixTechHubSuccessMessageCode }
                 }
                 : new()
                 {
-                    { "TorritixClientManagementService".ToUpperInvariant(), "SD1002" },
-                    { "DDVRulesProcessor".ToUpperInvariant(), "SD2002" },
-                    { "DDVDATACollector".ToUpperInvariant(), "SD2004" },
-                    { "DDVCollectorSVCAPi".ToUpperInvariant(), "SD2006" },
-                    { "TorritixTechHub".ToUpperInvariant(), "SD4002" }
+                    { SelfDiagnosisConstants.TorritixClientManagementService.ToUpperInvariant(), SelfDiagnosisConstants.TorritixClientManagementFailureMessageCode },
+                    { SelfDiagnosisConstants.DDVRulesProcessorService.ToUpperInvariant(), SelfDiagnosisConstants.DDVRulesProcessorFailureMessageCode },
+                    { SelfDiagnosisConstants.DDVDataCollectorService.ToUpperInvariant(), SelfDiagnosisConstants.DDVDataCollectorFailureMessageCode },
+                    { SelfDiagnosisConstants.DDVCollectorSvcApiService.ToUpperInvariant(), SelfDiagnosisConstants.DDVCollectorSvcApiFailureMessageCode },
+                    { SelfDiagnosisConstants.TorritixTechHubService.ToUpperInvariant(), SelfDiagnosisConstants.TorritixTechHubFailureMessageCode }
                 };
 
             if (!serviceCodeToDisplayInCli.TryGetValue(serviceName.ToUpperInvariant(), out var serviceCode))
