@@ -296,7 +296,7 @@ namespace Torritix.SupportAssist.Client.Plugin.SelfDiagnosis
         /// </summary>
         public Dictionary<string, bool> IotConnectivityStatusCheck()
         {
-            Logger.Debug(">> IotConnectivityStautsCheck");
+            Logger.Debug(">> IotConnectivityStatusCheck");
             return _selfDiagHelper.IotConnectivityStatusCheck();
         }
 

@@ -211,7 +211,7 @@ namespace Torritix.SupportAssist.Client.Plugin.SelfDiagnosis.PluginHelper
         {
             string srvStatus = GetServiceRunningStatus();
             bool isEsupportportAvailable = false;
-            int portsAvailablity = 0;
+            int availablePort = 0;
 
             if (srvStatus != SelfDiagnosisConstants.Running)
             {
@@ -222,14 +222,14 @@ namespace Torritix.SupportAssist.Client.Plugin.SelfDiagnosis.PluginHelper
                  };
             }
 
-            IsPortsInUse(eSupportPorts, ref isEsupportportAvailable, ref portsAvailablity);
+            IsPortsInUse(eSupportPorts, ref isEsupportportAvailable, ref availablePort);
             Logger.Info($"Self Diagnosis-SA port availability done for Esupportports is: {isEsupportportAvailable}");
 
             if (isEsupportportAvailable)
             {
                 return new Dictionary<string, bool>
                {
-                    { SelfDiagnosisConstants.PortsReachableMessageCode + " - " + string.Format(SelfDiagnosisConstants.SAPortsAvailable, portsAvailablity) + ": " + SelfDiagnosisConstants.Reachable, true }
+                    { SelfDiagnosisConstants.PortsReachableMessageCode + " - " + string.Format(SelfDiagnosisConstants.SAPortsAvailable, availablePort) + ": " + SelfDiagnosisConstants.Reachable, true }
                };
             }
             else
@@ -343,12 +343,12 @@ namespace Torritix.SupportAssist.Client.Plugin.SelfDiagnosis.PluginHelper
         {
             try
             {
-                var st = new ServiceController(SelfDiagnosisConstants.ServiceName)?.Status;
-                return st == ServiceControllerStatus.Running ? SelfDiagnosisConstants.Running :
-                        st == ServiceControllerStatus.Stopped ? SelfDiagnosisConstants.Stopped :
-                        st == ServiceControllerStatus.Paused ? SelfDiagnosisConstants.Paused :
-                        st == ServiceControllerStatus.StopPending ? SelfDiagnosisConstants.Stopping :
-                        st == ServiceControllerStatus.StartPending ? SelfDiagnosisConstants.Starting : SelfDiagnosisConstants.StatusChange;
+                var status = new ServiceController(SelfDiagnosisConstants.ServiceName)?.Status;
+                return status == ServiceControllerStatus.Running ? SelfDiagnosisConstants.Running :
+                        status == ServiceControllerStatus.Stopped ? SelfDiagnosisConstants.Stopped :
+                        status == ServiceControllerStatus.Paused ? SelfDiagnosisConstants.Paused :
+                        status == ServiceControllerStatus.StopPending ? SelfDiagnosisConstants.Stopping :
+                        status == ServiceControllerStatus.StartPending ? SelfDiagnosisConstants.Starting : SelfDiagnosisConstants.StatusChange;
             }
             catch (Exception)
             {
@@ -357,11 +357,11 @@ namespace Torritix.SupportAssist.Client.Plugin.SelfDiagnosis.PluginHelper
         }
 
         [ExcludeFromCodeCoverage(Justification = "Dependent on status of SA services")]
-        private static void IsPortsInUse(List<int> _esupportport, ref bool isEsupportportAvailable, ref int portDetails)
+        private static void IsPortsInUse(List<int> ports, ref bool isEsupportportAvailable, ref int availablePort)
         {
             var activeTcpListeners = IPGlobalProperties.GetIPGlobalProperties().GetActiveTcpListeners();
-            isEsupportportAvailable = activeTcpListeners.Any(endPoint => _esupportport.Contains(endPoint.Port));
-            portDetails = isEsupportportAvailable ? activeTcpListeners.First(endPoint => _esupportport.Contains(endPoint.Port)).Port : 0;
+            isEsupportportAvailable = activeTcpListeners.Any(endPoint => ports.Contains(endPoint.Port));
+            availablePort = isEsupportportAvailable ? activeTcpListeners.First(endPoint => ports.Contains(endPoint.Port)).Port : 0;
         }
 
         /// <summary>
@@ -400,8 +400,8 @@ namespace Torritix.SupportAssist.Client.Plugin.SelfDiagnosis.PluginHelper
         }
         private Dictionary<string, bool> IsTenantIdPresent()
         {
-            var tenantModelORReg = CentralDataStore.GetRegistrationDetailsAsync().GetAsyncResult(false);
-            if (string.IsNullOrWhiteSpace(tenantModelORReg?.RegistrationId))
+            var registrationDetails = CentralDataStore.GetRegistrationDetailsAsync().GetAsyncResult(false);
+            if (string.IsNullOrWhiteSpace(registrationDetails?.RegistrationId))
             {
                 Logger.Warning("Tenant Id is empty.");
                 return new Dictionary<string, bool>
