@@ -6,7 +6,6 @@ using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using System;
 using System.Runtime.Versioning;
-using IConfigurationRoot = Microsoft.Extensions.Configuration.IConfigurationRoot;
 
 namespace Torritix.SupportAssist.Client.Plugin.SelfDiagnosis
 {

@@ -107,11 +107,9 @@ namespace Torritix.SupportAssist.Client.Plugin.SelfDiagnosis.PluginHelper
                     SelfDiagnosisConstants.TorritixTechHubService
                 };
 
-                var serviceControllers = ServiceController.GetServices()
+                return ServiceController.GetServices()
                     .Where(x => saServices
                     .Contains(x.ServiceName, StringComparer.OrdinalIgnoreCase));
-
-                return serviceControllers;
             }
             catch (Exception ex)
             {
@@ -343,7 +341,7 @@ namespace Torritix.SupportAssist.Client.Plugin.SelfDiagnosis.PluginHelper
         {
             try
             {
-                var status = new ServiceController(SelfDiagnosisConstants.ServiceName)?.Status;
+                var status = new ServiceController(SelfDiagnosisConstants.ServiceName).Status;
                 return status == ServiceControllerStatus.Running ? SelfDiagnosisConstants.Running :
                         status == ServiceControllerStatus.Stopped ? SelfDiagnosisConstants.Stopped :
                         status == ServiceControllerStatus.Paused ? SelfDiagnosisConstants.Paused :
