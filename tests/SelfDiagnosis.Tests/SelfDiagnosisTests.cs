@@ -51,7 +51,7 @@ namespace Torritix.SupportAssist.Client.Plugin.SelfDiagnosis.Tests
 
         private static string RefusedUrl => $"http://127.0.0.1:{TestServer.FreePort()}/";
 
-        #region Jobs
+        #region Checks
 
         [Fact]
         public async Task StartDecryptsEndPointsAndStopReturnsToCreated()
@@ -148,7 +148,7 @@ namespace Torritix.SupportAssist.Client.Plugin.SelfDiagnosis.Tests
 
         #endregion
 
-        #region Branches
+        #region Failures
 
         [Fact]
         public void SiteConfigurationFailuresGiveTheirCodes()
